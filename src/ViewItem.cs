@@ -30,7 +30,7 @@ namespace JalroRex
 		/// <summary>
 		/// This must be set before the form loads, because OnLoad reads item.Id.
 		/// </summary>
-		public Item item;
+		public JalroRex.Item item;
 		private Contact contact;
 		private Rectangle border;
 		private Rectangle zPict;
