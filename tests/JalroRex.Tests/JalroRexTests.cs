@@ -150,7 +150,8 @@ namespace JalroRex.Tests
 
             Assert.Equal("Anna Novak", texts[0]);
             Assert.Equal(Born(10).ToLongDateString(), texts[1]);
-            Assert.Equal("Full years: " + (DateTime.Today.Year - Born(10).Year), texts[2]);
+            // Born 28 years ago, ten days from now: 27 full years.
+            Assert.Equal("Full years: 27", texts[2]);
             Assert.Equal("Days left till the birthday: 10", texts[3]);
             Assert.Equal("Day of week this year: " + DateTime.Today.AddDays(10).DayOfWeek, texts[4]);
             Assert.NotEqual("", texts[5]);
