@@ -397,9 +397,9 @@ namespace JalroRex
 
                 foreach (Item i in items)
                 {
-                    // The entry is found by its displayed text, so among equal names the first in
-                    // sort order opens.
-                    if (i.Name == BirthdayList.Items[a].Text)
+                    // Sort builds the rows in the order of items, so the row's index finds its entry
+                    // even among equal names.
+                    if (i == items[a])
                     {
                         vi.item = i;
                         vi.ShowDialog();

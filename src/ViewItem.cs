@@ -142,6 +142,7 @@ namespace JalroRex
 				  break;
 				}
 			}
+			if (photo != null) photo.Dispose();
 			photo = null;
 			if (contact != null)
 			{
@@ -261,6 +262,8 @@ namespace JalroRex
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Graphics g = e.Graphics;
+			// The client area changes when the screen turns or the form is resized.
+			fill = ClientRectangle;
 			g.FillRectangle(brush, fill);
 			SizeF size;
 			int textY = 15;
