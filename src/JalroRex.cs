@@ -393,13 +393,13 @@ namespace JalroRex
         {
             if (BirthdayList.SelectedIndices.Count > 0)
             {
-                int a = BirthdayList.SelectedIndices[0];
+                int row = BirthdayList.SelectedIndices[0];
 
                 foreach (Item i in items)
                 {
                     // Sort builds the rows in the order of items, so the row's index finds its entry
                     // even among equal names.
-                    if (i == items[a])
+                    if (i == items[row])
                     {
                         vi.item = i;
                         vi.ShowDialog();
