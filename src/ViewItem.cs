@@ -292,7 +292,7 @@ namespace JalroRex
 			// The landscape layout puts the sign at a fixed 70 by 70 in the top right, with its
 			// name below it. Otherwise the sign keeps its own size in the bottom left, with its
 			// name above it.
-			if (Size.Height < Size.Width & border.Width < 450)
+			if (Size.Height < Size.Width && border.Width < 450)
 			{
 				zPict.X = 250;
 				zPict.Y = 5;
