@@ -395,17 +395,10 @@ namespace JalroRex
             {
                 int row = BirthdayList.SelectedIndices[0];
 
-                foreach (Item i in items)
-                {
-                    // Sort builds the rows in the order of items, so the row's index finds its entry
-                    // even among equal names.
-                    if (i == items[row])
-                    {
-                        vi.item = i;
-                        vi.ShowDialog();
-                        break;
-                    }
-                }
+                // Sort builds the rows in the order of items, so the row's index finds its entry
+                // even among equal names.
+                vi.item = (Item)items[row];
+                vi.ShowDialog();
             }
         }
 
