@@ -149,13 +149,12 @@ namespace JalroRex
 				DateTime now = DateTime.Today;
 				textName = contact.FirstName + " " + contact.LastName;
 				textBirthday = contact.Birthday.ToLongDateString();
-				// A year counts only once this year's birthday has come.
-				textYears = "Full years: " + (now.Year - contact.Birthday.Year -
-					(contact.Birthday.AddYears(now.Year - contact.Birthday.Year) > now ? 1 : 0)).ToString();
 				// Clamping the day keeps the date valid when the birthday month is shorter this
 				// year: a 29 February birthday becomes the 28th in a non-leap year.
 				DateTime bd = new DateTime(now.Year, contact.Birthday.Month,
 					Math.Min(contact.Birthday.Day, DateTime.DaysInMonth(now.Year, contact.Birthday.Month)));
+				// A year counts only once this year's birthday has come.
+				textYears = "Full years: " + (now.Year - contact.Birthday.Year - (bd > now ? 1 : 0)).ToString();
 				if (contact.Picture != null)
 				{
 					photo = new Bitmap(contact.Picture);
