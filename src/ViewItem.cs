@@ -25,7 +25,6 @@ namespace JalroRex
 		private Bitmap taurus = null;
 		private Bitmap virgo = null;
 		#endregion
-		private Rectangle fill;
 		private ImageAttributes ia;
 		/// <summary>
 		/// This must be set before the form loads, because OnLoad reads item.Id.
@@ -60,7 +59,6 @@ namespace JalroRex
 			InitializeComponent();
 
 			border = ClientRectangle;
-			fill = ClientRectangle;
 
 			// In landscape, with widths between 240 and 450, centring uses only the left 240
 			// pixels. This leaves room for the sign picture at x = 250 in OnPaint.
@@ -262,8 +260,7 @@ namespace JalroRex
 		{
 			Graphics g = e.Graphics;
 			// The client area changes when the screen turns or the form is resized.
-			fill = ClientRectangle;
-			g.FillRectangle(brush, fill);
+			g.FillRectangle(brush, ClientRectangle);
 			SizeF size;
 			int textY = 15;
 
